@@ -92,7 +92,7 @@ public class StampaReport : MonoBehaviour
         MioPdf.Add(MiaTabella);
 
         MioPdf.Close();
-        System.Diagnostics.Process.Start(NomeFile);
+        System.Diagnostics.Process.Start(new ProcessStartInfo(NomeFile) { UseShellExecute = true });
     }
 
     //--------------------
@@ -122,7 +122,7 @@ public class StampaReport : MonoBehaviour
 
 
         MioPdf.Close();
-        System.Diagnostics.Process.Start(NomeFile);
+        System.Diagnostics.Process.Start(new ProcessStartInfo(NomeFile) { UseShellExecute = true });
 
     }
 
@@ -130,10 +130,10 @@ public class StampaReport : MonoBehaviour
     void ImpostaFont()
     {
         MioFontDiBase = BaseFont.CreateFont("Helvetica", BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
-        FontTitolo = new iTextSharp.text.Font(MioFontDiBase, 20, iTextSharp.text.Font.ITALIC, BaseColor.RED);
-        FontSottoTitolo = new iTextSharp.text.Font(MioFontDiBase, 16, iTextSharp.text.Font.ITALIC, BaseColor.RED); //Font titoli
-        FontTabella = new iTextSharp.text.Font(MioFontDiBase, 12, iTextSharp.text.Font.NORMAL, BaseColor.DARK_GRAY);
-        FontIntestazioneTabella = new iTextSharp.text.Font(MioFontDiBase, 11, iTextSharp.text.Font.BOLD, BaseColor.DARK_GRAY);
+        FontTitolo = new iTextSharp.text.Font(MioFontDiBase, 20, iTextSharp.text.Font.ITALIC, BaseColor.Red);
+        FontSottoTitolo = new iTextSharp.text.Font(MioFontDiBase, 16, iTextSharp.text.Font.ITALIC, BaseColor.Red); //Font titoli
+        FontTabella = new iTextSharp.text.Font(MioFontDiBase, 12, iTextSharp.text.Font.NORMAL, BaseColor.DarkGray);
+        FontIntestazioneTabella = new iTextSharp.text.Font(MioFontDiBase, 11, iTextSharp.text.Font.BOLD, BaseColor.DarkGray);
     }
 
     //--------------------
@@ -330,7 +330,7 @@ public class StampaReport : MonoBehaviour
         MioPdf.Add(TabellaPersonale);
 
         MioPdf.Close();
-        System.Diagnostics.Process.Start(NomeFile);
+        System.Diagnostics.Process.Start(new ProcessStartInfo(NomeFile) { UseShellExecute = true });
     }
 
 }

@@ -615,7 +615,7 @@ public class Es5 : MonoBehaviour
     // Metodo invocato dal pulsante da usare per la stampa del report
     public void AvviaStampa()
     {
-        mioStampaReport.CreaPDF();
+        mioStampaReport.CreaPDF(true);
         float[] widths = { 80f, 80f, 400f };
         mioStampaReport.PreparaTabella(3, widths);
         mioStampaReport.InserisciCellaTesto("Consegna", true);
