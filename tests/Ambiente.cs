@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using Esempio;
 using TMPro;
 using UnityEngine;
@@ -84,6 +86,52 @@ namespace Test
         public static string[] Figli(string percorso)
         {
             return Trova(percorso).transform.Cast<Transform>().Select(t => t.name).ToArray();
+        }
+    
+        //----------
+        // Un PNG vero (grigio, largo w e alto h), come le immagini che l'utente mette nelle sue cartelle
+        public static byte[] Png(int w, int h)
+        {
+            MemoryStream righe = new MemoryStream();
+            using (ZLibStream zlib = new ZLibStream(righe, CompressionLevel.Fastest, true))
+            {
+                for (int y = 0; y < h; y++)
+                {
+                    zlib.WriteByte(0);
+                    zlib.Write(Enumerable.Repeat((byte)128, w * 3).ToArray());
+                }
+            }
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            byte[] intestazione = Intero(w).Concat(Intero(h)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray();
+            Blocco(png, "IHDR", intestazione);
+            Blocco(png, "IDAT", righe.ToArray());
+            Blocco(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        //----------
+        static void Blocco(MemoryStream png, string tipo, byte[] dati)
+        {
+            byte[] tipoEDati = Encoding.ASCII.GetBytes(tipo).Concat(dati).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in tipoEDati)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+                }
+            }
+            png.Write(Intero(dati.Length));
+            png.Write(tipoEDati);
+            png.Write(Intero((int)~crc));
+        }
+
+        //----------
+        static byte[] Intero(int valore)
+        {
+            return new[] { (byte)(valore >> 24), (byte)(valore >> 16), (byte)(valore >> 8), (byte)valore };
         }
     }
 }
