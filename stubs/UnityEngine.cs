@@ -920,14 +920,52 @@ namespace UnityEngine
             return Valori().TryGetValue(key, out object v) && v is T t ? t : defaultValue;
         }
 
-        public static int GetInt(string key, int defaultValue = 0) { return Leggi(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Leggi(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Leggi(key, defaultValue); }
-        public static void SetInt(string key, int value) { Valori()[key] = value; }
-        public static void SetFloat(string key, float value) { Valori()[key] = value; }
-        public static void SetString(string key, string value) { Valori()[key] = value; }
-        public static bool HasKey(string key) { return Valori().ContainsKey(key); }
-        public static void DeleteAll() { Valori().Clear(); }
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return Leggi(key, defaultValue);
+        }
+
+        //----------
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return Leggi(key, defaultValue);
+        }
+
+        //----------
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return Leggi(key, defaultValue);
+        }
+
+        //----------
+        public static void SetInt(string key, int value)
+        {
+            Valori()[key] = value;
+        }
+
+        //----------
+        public static void SetFloat(string key, float value)
+        {
+            Valori()[key] = value;
+        }
+
+        //----------
+        public static void SetString(string key, string value)
+        {
+            Valori()[key] = value;
+        }
+
+        //----------
+        public static bool HasKey(string key)
+        {
+            return Valori().ContainsKey(key);
+        }
+
+        //----------
+        public static void DeleteAll()
+        {
+            Valori().Clear();
+        }
 
         //----------
         public static void Save()
@@ -1017,15 +1055,52 @@ namespace UnityEngine
         {
         }
 
-        public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
-        public static Color white { get { return new Color(1, 1, 1); } }
+        public static Color red
+        {
+            get { return new Color(1, 0, 0); }
+        }
 
-        public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-        public static bool operator !=(Color x, Color y) { return !(x == y); }
-        public override bool Equals(object altro) { return altro is Color c && this == c; }
-        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+        //----------
+        public static Color green
+        {
+            get { return new Color(0, 1, 0); }
+        }
+
+        //----------
+        public static Color blue
+        {
+            get { return new Color(0, 0, 1); }
+        }
+
+        //----------
+        public static Color white
+        {
+            get { return new Color(1, 1, 1); }
+        }
+
+        //----------
+        public static bool operator ==(Color x, Color y)
+        {
+            return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
+        }
+
+        //----------
+        public static bool operator !=(Color x, Color y)
+        {
+            return !(x == y);
+        }
+
+        //----------
+        public override bool Equals(object altro)
+        {
+            return altro is Color c && this == c;
+        }
+
+        //----------
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(r, g, b, a);
+        }
 
         //----------
         public override string ToString()
@@ -1092,8 +1167,10 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 operator +(Vector3 u, Vector3 v) { return new Vector3(u.x + v.x, u.y + v.y, u.z + v.z); }
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
+        public static Vector3 operator +(Vector3 u, Vector3 v)
+        {
+            return new Vector3(u.x + v.x, u.y + v.y, u.z + v.z);
+        }
     }
 
     //----------
@@ -1109,7 +1186,10 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+        public static Quaternion identity
+        {
+            get { return new Quaternion(0, 0, 0, 1); }
+        }
     }
 
     //----------
