@@ -240,6 +240,60 @@ namespace Test
 
         //----------
         [Fact]
+        public void Es5TieneIlContoDelleColorateTolteORifiutate()
+        {
+            Apri("Es5", 6);
+            for (int i = 0; i < 10; i++)
+            {
+                Comando("click " + CANNUCCE + "ButtonPiuU");
+            }
+            Clic("Colora", 10);
+            Comando("click " + CANNUCCE + "ButtonMenoU");
+            Clic("Decolora");
+            Assert.Equal(8, CannucceVisibili("ScatolaUnita/Unita").Count(c => c.GetCinquina() != -1));
+            Assert.Equal(-1, Trova(CANNUCCE + "ScatolaUnita/Unita/Cannuccia9").GetComponent<Cannuccia>().GetCinquina());
+
+            Clic("Ricomincia");
+            for (int i = 0; i < 9; i++)
+            {
+                Comando("click " + CANNUCCE + "ButtonPiuDa");
+            }
+            for (int i = 0; i < 10; i++)
+            {
+                Comando("click " + CANNUCCE + "ButtonPiuU");
+            }
+            Clic("Colora", 10);
+            Comando("click " + CANNUCCE + "ButtonFascetta");
+            Comando("click " + CANNUCCE + "ButtonFascetta");
+            Assert.Equal(2, Regex.Matches(Uscita.Split('\n').Last(r => r.Contains("fascetti")), "più di 9 fascetti").Count);
+            Assert.DoesNotContain("cannucce colorate", Uscita);
+        }
+
+        //----------
+        [Fact]
+        public void DecoloraSiSpegneQuandoNessunaCannucciaEColorata()
+        {
+            foreach ((string esercizio, int seme, string pannello) in new[] { ("Es1", 2, "PanelSpazioCannucce"),
+                ("Es2", 5, "PanelSpazioCannucce"), ("Es3", 1, "ScatolaUnita/Unita"), ("Es4", 3, "ScatolaUnita/Unita"),
+                ("Es5", 3, "ScatolaUnita/Unita") })
+            {
+                Apri(esercizio, seme);
+                if (esercizio == "Es5")
+                {
+                    Comando("click " + CANNUCCE + "ButtonPiuU");
+                }
+                string cannuccia = CANNUCCE + pannello + "/" + CannucceVisibili(pannello)[0].name + "/Image";
+                Comando("click " + cannuccia);
+                Comando("click " + cannuccia);
+                Clic("Decolora");
+                Assert.DoesNotContain("ECCEZIONE", Uscita);
+                Assert.False(Trova(DESTRA + "Decolora/PulsanteQuadrato").GetComponent<Button>().interactable);
+                Assert.DoesNotContain(CannucceVisibili(pannello), c => c.GetCinquina() != -1);
+            }
+        }
+
+        //----------
+        [Fact]
         public void FacceSuoniEContatoriConImmagineUtente()
         {
             Avvia();

@@ -318,6 +318,7 @@ public class Es2: MonoBehaviour
 
         if(numCannucceColorate != CannucceVisibili()) StartCoroutine(AttivaPulsante(pulsanteColora));
         if(numCannucceColorate != 0) StartCoroutine(AttivaPulsante(pulsanteDecolora));
+        else pulsanteDecolora.interactable = false;
     }
 
 

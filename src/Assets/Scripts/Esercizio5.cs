@@ -374,6 +374,8 @@ public class Es5 : MonoBehaviour
             if (mieCannucce[i].GetCinquina() != -1)
             {
                 numCannucceColorate--;
+                elencoCannucceColorate.Remove(i);
+                ReimpostaColori();
             }
             mieCannucce[i].SetVisibile(false);
             mieCannucce[i].ImpostaColore(mioColoriCannucce.coloreBase);
@@ -451,6 +453,10 @@ public class Es5 : MonoBehaviour
         {
             StartCoroutine(AttivaPulsante(pulsanteDecolora));
         }
+        else
+        {
+            pulsanteDecolora.interactable = false;
+        }
     }
 
     // Reimposta i colori di tutte le cannucce colorate, per modifiche nella sequenza dei colori.
@@ -504,7 +510,6 @@ public class Es5 : MonoBehaviour
         if (numCannucceColorate == 10)
         {
             MostraDecina();
-            numCannucceColorate = 0;
         }
         else
         {

@@ -276,6 +276,10 @@ public class Es1 : MonoBehaviour
         {
             StartCoroutine(AttivaPulsante(pulsanteDecolora));
         }
+        else
+        {
+            pulsanteDecolora.interactable = false;
+        }
     }
 
     private void ReimpostaColori()

@@ -289,6 +289,10 @@ public class Es3 : MonoBehaviour
         {
             StartCoroutine(AttivaPulsante(pulsanteDecolora));
         }
+        else
+        {
+            pulsanteDecolora.interactable = false;
+        }
     }
 
 

@@ -317,6 +317,10 @@ public class Es4 : MonoBehaviour
         {
             StartCoroutine(AttivaPulsante(pulsanteDecolora));
         }
+        else
+        {
+            pulsanteDecolora.interactable = false;
+        }
     }
 
     void ReimpostaColori()
