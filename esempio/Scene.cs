@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace Esempio
 {
     // Costruisce in codice gli oggetti di ogni scena, come li caricherebbe Unity dal file della scena:
-    // nomi, componenti, campi serializzati e collegamenti dei pulsanti (vedi scenes.md).
+    // nomi, componenti, campi serializzati e collegamenti dei pulsanti.
     // Grafica e suoni sono segnaposto vuoti: un nome e nient'altro.
     public static class Scene
     {
