@@ -32,6 +32,7 @@ namespace Test
         {
             Assert.Equal("zero", NumeriInLettere.NumeroInLettere(0, NumeriInLettere.enumFormato.CAPITALIZZATO));
             Assert.Equal("Due e Cinque", NumeriInLettere.NumeroInLettere(2.5m, NumeriInLettere.enumFormato.CAPITALIZZATO));
+            Assert.Equal("Uno e zero Cinque", NumeriInLettere.NumeroInLettere(1.05m, NumeriInLettere.enumFormato.CAPITALIZZATO));
 
             Assert.Equal("DUEMILAVENTUNO", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.MAIUSCOLO));
             Assert.Equal("duemilaventuno", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.MINUSCOLO));

@@ -32,8 +32,8 @@ public class NumeriInLettere
             // ...e la metto in Integer2
             string Integer2 = MyStr;
             // compongo la risposta ricorsivamente inserendo tra la parte intera quella decimale
-            // attraverso la congiunzione "e"
-            strResult = NumeroInLettere(decimal.Truncate(Numero)) + " e " + NumeroInLettere(decimal.Parse(Integer2));
+            // attraverso la congiunzione "e", con uno "zero" per ogni zero iniziale dei decimali
+            strResult = NumeroInLettere(decimal.Truncate(Numero)) + " e " + Integer2.Substring(0, Integer2.Length - Integer2.TrimStart('0').Length).Replace("0", "zero ") + NumeroInLettere(decimal.Parse(Integer2));
         }
         else // il numero non contiene decimali quindi ci dedichiamo alla parte Intera
         {
