@@ -322,6 +322,12 @@ namespace UnityEngine
             }
             return c;
         }
+
+        //----------
+        public void StopCoroutine(Coroutine routine)
+        {
+            coroutine.Remove(routine);
+        }
     }
 
     //----------------------------------------------------------

@@ -349,6 +349,16 @@ namespace Test
             Assert.Equal(BIANCO, casella.color.ToString());
             Assert.Equal("4", numero.text);
 
+            // riacceso, poi spento e colorato: nessun lampeggio rimasto ridipinge la casella
+            tastierino.LampeggiaCasella(true);
+            Motore.EseguiSecondi(0.2f);
+            tastierino.LampeggiaCasella(true);
+            Motore.EseguiSecondi(0.2f);
+            tastierino.LampeggiaCasella(false);
+            tastierino.CasellaTestoColoraErrato();
+            colori = Enumerable.Range(0, 60).Select(i => { Motore.EseguiFrame(); return casella.color.ToString(); }).ToArray();
+            Assert.All(colori, c => Assert.Equal("#FF9900", c));
+
             tastierino.SetPulsantiAttivi(false);
             Digita(5);
             Assert.Equal("4", numero.text);

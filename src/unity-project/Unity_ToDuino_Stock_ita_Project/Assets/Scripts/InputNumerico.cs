@@ -17,6 +17,7 @@ public class InputNumerico : MonoBehaviour
     [SerializeField] int maxCifreNumero = 1;
 
     bool ContinuaLampeggiare;
+    Coroutine lampeggio;
 
     void Awake()
     {
@@ -72,6 +73,10 @@ public class InputNumerico : MonoBehaviour
     public void CasellaTestoBianca()
     {
         ContinuaLampeggiare = false;
+        if (lampeggio != null)
+        {
+            StopCoroutine(lampeggio);
+        }
         if (sfondoTestoNumero.color != Colori.Bianco)
         {
             sfondoTestoNumero.color = Colori.Bianco;
@@ -90,10 +95,11 @@ public class InputNumerico : MonoBehaviour
 
     public void LampeggiaCasella(bool SeLampeggia)
     {
+        CasellaTestoBianca();
         ContinuaLampeggiare = SeLampeggia;
         if (SeLampeggia)
         {
-            StartCoroutine(ieLampeggia());
+            lampeggio = StartCoroutine(ieLampeggia());
         }
     }
 
