@@ -1,5 +1,5 @@
 // Stand-in semplice per la sintesi vocale di Windows (SAPI, interop SpeechLib): qui non c'è né SAPI né un
-// dispositivo audio. Solo ciò che Utilit_/SintesiVocale.cs chiama: Speak scrive sulla console, su una riga,
+// dispositivo audio. Solo ciò che Utilita/SintesiVocale.cs chiama: Speak scrive sulla console, su una riga,
 // il testo che direbbe; Pause trattiene ciò che viene dopo fino a Resume.
 using System;
 using System.Collections.Generic;
