@@ -17,7 +17,7 @@ public class Es2: MonoBehaviour
     private int numCannucce = 0;
     private int numCannucceColorate = 0;
     private int[] coloriDaUsare;
-    private int qualStep = 0;
+    private int qualeStep = 0;
     #endregion
     
 
@@ -174,7 +174,7 @@ public class Es2: MonoBehaviour
     public void GeneraEsercizio()
     {
         decineVisibili = 0;
-        qualStep = 0;
+        qualeStep = 0;
         numErroriEs = 0;
 
         reportCorrente.SvuotaReport();
@@ -289,13 +289,13 @@ public class Es2: MonoBehaviour
     {
         if(mieCannucce[numCannuccia].GetCinquina() == - 1)
         {            
-            int quinto = numCannucceColorate / 5;
+            int qualeCinquina = numCannucceColorate / 5;
             
             numCannucceColorate++;
 
-            mieCannucce[numCannuccia].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[quinto]]); 
+            mieCannucce[numCannuccia].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[qualeCinquina]]); 
 
-            mieCannucce[numCannuccia].SetCinquina(quinto);          
+            mieCannucce[numCannuccia].SetCinquina(qualeCinquina);          
 
             elencoCannucceColorate.Add(numCannuccia); 
 
@@ -326,10 +326,10 @@ public class Es2: MonoBehaviour
     {
         for(int i = 0; i < elencoCannucceColorate.Count; i++)
         {
-            int quinto = i / 5;
-            mieCannucce[elencoCannucceColorate[i]].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[quinto]]);
+            int qualeCinquina = i / 5;
+            mieCannucce[elencoCannucceColorate[i]].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[qualeCinquina]]);
 
-            mieCannucce[elencoCannucceColorate[i]].SetCinquina(quinto);
+            mieCannucce[elencoCannucceColorate[i]].SetCinquina(qualeCinquina);
         }   
     }
 
@@ -426,7 +426,7 @@ public class Es2: MonoBehaviour
 
     public void Conferma()
     {      
-        switch(qualStep)
+        switch(qualeStep)
         {
             case 0:
                    ControllaFascette();
@@ -465,7 +465,7 @@ public class Es2: MonoBehaviour
             mioInputNumerico.SetPulsantiAttivi(true);
             pulsanteElimina.interactable = true;
             
-            qualStep = 1;
+            qualeStep = 1;
 
             reportCorrente.NumeroErroriRaggruppamento = numErroriEs.ToString().Trim();
             numErroriEs = 0;
@@ -494,7 +494,7 @@ public class Es2: MonoBehaviour
                 reportCorrente.NumeroErroriRisultato = numErroriEs.ToString().Trim();
                 InserisciRecordReport();
                 StartCoroutine(Feedback(true));
-                qualStep = 2;
+                qualeStep = 2;
                 pulsanteElimina.interactable = false;
                 pulsanteConferma.interactable = false;
                 pulsanteColora.interactable = false;
@@ -572,7 +572,7 @@ public class Es2: MonoBehaviour
         }
         else
         {
-            RiproduciClip(vociConsegna[qualStep]);
+            RiproduciClip(vociConsegna[qualeStep]);
         }
     }
 

@@ -284,10 +284,10 @@ public class Es4 : MonoBehaviour
         {
             //  Non è colorata.. la aggiungo alle colorate
 
-            int myColore = numCannucceColorate / 5;
+            int qualeCinquina = numCannucceColorate / 5;
             numCannucceColorate = numCannucceColorate + 1;
-            mieCannucce[numCannuccia].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[myColore]]);
-            mieCannucce[numCannuccia].SetCinquina(myColore);
+            mieCannucce[numCannuccia].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[qualeCinquina]]);
+            mieCannucce[numCannuccia].SetCinquina(qualeCinquina);
 
             elencoCannucceColorate.Add(numCannuccia);
 
@@ -328,9 +328,9 @@ public class Es4 : MonoBehaviour
         //  reimposto i colori in ordine
         for (int i = 0; i < elencoCannucceColorate.Count; i++)
         {
-            int myColore = i / 5;
-            mieCannucce[elencoCannucceColorate[i]].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[myColore]]);
-            mieCannucce[elencoCannucceColorate[i]].SetCinquina(myColore);
+            int qualeCinquina = i / 5;
+            mieCannucce[elencoCannucceColorate[i]].ImpostaColore(mioColoriCannucce.coloreCannuccia[coloriDaUsare[qualeCinquina]]);
+            mieCannucce[elencoCannucceColorate[i]].SetCinquina(qualeCinquina);
         }
     }
 

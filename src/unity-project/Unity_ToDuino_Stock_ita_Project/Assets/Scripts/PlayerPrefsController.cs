@@ -59,10 +59,10 @@ public class PlayerPrefsController : MonoBehaviour
         else
         {
             // lingua di sistema
-            LocaleIDs miaLozione = new LocaleIDs();
-            if (miaLozione.GetLanguageIdDict().ContainsKey(Application.systemLanguage))
+            LocaleIDs localeIDs = new LocaleIDs();
+            if (localeIDs.GetLanguageIdDict().ContainsKey(Application.systemLanguage))
             {
-                return (miaLozione.GetLanguageIdDict())[Application.systemLanguage];
+                return localeIDs.GetLanguageIdDict()[Application.systemLanguage];
             }
 
             // lingua di default

@@ -317,11 +317,11 @@ public class StampaReport : MonoBehaviour
             DaInserire = new Paragraph(Stringa, FontIntestazioneTabella);
         }
 
-        PdfPCell CelletSfusa = new PdfPCell(DaInserire);
-        CelletSfusa.HorizontalAlignment = Element.ALIGN_CENTER;
-        CelletSfusa.VerticalAlignment = Element.ALIGN_MIDDLE;
+        PdfPCell CellaSfusa = new PdfPCell(DaInserire);
+        CellaSfusa.HorizontalAlignment = Element.ALIGN_CENTER;
+        CellaSfusa.VerticalAlignment = Element.ALIGN_MIDDLE;
 
-        TabellaPersonale.AddCell(CelletSfusa);
+        TabellaPersonale.AddCell(CellaSfusa);
     }
 
     //-------------------

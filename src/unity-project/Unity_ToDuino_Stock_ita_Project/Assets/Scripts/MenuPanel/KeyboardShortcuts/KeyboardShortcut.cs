@@ -21,10 +21,10 @@ public class KeyboardShortcut : MonoBehaviour
 
     void Update()
     {
-        Scorciatoiatastiera();
+        ScorciatoiaTastiera();
     }
 
-    void Scorciatoiatastiera()
+    void ScorciatoiaTastiera()
     {
         if (tastoComando == KeyCode.None || !myButton.interactable)
             return;
