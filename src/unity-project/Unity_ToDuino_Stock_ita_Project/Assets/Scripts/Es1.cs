@@ -152,10 +152,7 @@ public class Es1 : MonoBehaviour
 
         reportCorrente.SvuotaReport();
 
-        int quanteCannucce = UnityEngine.Random.Range(0, 3);
-
-
-        if (quanteCannucce == 0)
+        if (UnityEngine.Random.Range(0, 3) == 0)
         {
             numCannucce = UnityEngine.Random.Range(1, 21);
         }
@@ -221,16 +218,14 @@ public class Es1 : MonoBehaviour
     public void PulsanteColoraCannuccia()
     {
         pulsanteColora.interactable = false;
-        int quanteCannucceSpostate = 0;
 
         for (int i = 0; i < numCannucce; i++)
         {
-            if (mieCannucce[quanteCannucceSpostate].GetCinquina() == -1)
+            if (mieCannucce[i].GetCinquina() == -1)
             {
-                ClicSuCannuccia(quanteCannucceSpostate);
+                ClicSuCannuccia(i);
                 return;
             }
-            quanteCannucceSpostate++;
         }
     }
 
@@ -527,7 +522,7 @@ public class Es1 : MonoBehaviour
 
     public void Parla()
     {
-        if (mioAudioSource.isPlaying == true)
+        if (mioAudioSource.isPlaying)
         {
             mioAudioSource.Stop();
         }

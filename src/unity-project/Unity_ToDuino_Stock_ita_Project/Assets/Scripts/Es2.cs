@@ -262,17 +262,12 @@ public class Es2: MonoBehaviour
     {
         pulsanteColora.interactable = false;
 
-        int cnt = 0;
         for(int i = 0; i < numCannucce; i++)
         {
-            if(mieCannucce[cnt].GetCinquina() == -1 && mieCannucce[cnt].gameObject.activeSelf)
+            if(mieCannucce[i].GetCinquina() == -1 && mieCannucce[i].gameObject.activeSelf)
             {
-                ClicSuCannuccia(cnt);
+                ClicSuCannuccia(i);
                 return;
-            }
-            else
-            {
-                cnt++;
             }
         }
     }
@@ -441,8 +436,7 @@ public class Es2: MonoBehaviour
 
     private int CannucceVisibili()
     {
-        int visibili = numCannucce - (decineVisibili * 10);
-        return visibili;
+        return numCannucce - (decineVisibili * 10);
     }
 
 

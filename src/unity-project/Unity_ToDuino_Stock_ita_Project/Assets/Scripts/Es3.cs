@@ -226,16 +226,13 @@ public class Es3 : MonoBehaviour
         pulsanteColora.interactable = false;
 
         //  Effettuo ricerca
-        int i = 0;
-        for (int k = 0; k < mieCannucce.Length; k++)
+        for (int i = 0; i < mieCannucce.Length; i++)
         {
             if (mieCannucce[i].GetCinquina() == -1 && mieCannucce[i].gameObject.activeSelf)
             {
                 ClicSuCannuccia(i);
                 return;
             }
-
-            i = i + 1;
         }
     }
 
@@ -244,8 +241,7 @@ public class Es3 : MonoBehaviour
     {
         pulsanteDecolora.interactable = false;
 
-        int i = elencoCannucceColorate[elencoCannucceColorate.Count - 1];
-        ClicSuCannuccia(i);
+        ClicSuCannuccia(elencoCannucceColorate[elencoCannucceColorate.Count - 1]);
     }
 
 

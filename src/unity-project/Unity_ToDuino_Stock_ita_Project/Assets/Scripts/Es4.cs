@@ -255,16 +255,13 @@ public class Es4 : MonoBehaviour
         pulsanteColora.interactable = false;
 
         //  Effettuo ricerca
-        int i = 0;
-        for (int k = 0; k < mieCannucce.Length; k++)
+        for (int i = 0; i < mieCannucce.Length; i++)
         {
             if (mieCannucce[i].GetCinquina() == -1 && mieCannucce[i].gameObject.activeSelf)
             {
                 ClicSuCannuccia(i);
                 return;
             }
-
-            i = i + 1;
         }
     }
 
@@ -273,8 +270,7 @@ public class Es4 : MonoBehaviour
     {
         pulsanteDecolora.interactable = false;
 
-        int i = elencoCannucceColorate[elencoCannucceColorate.Count - 1];
-        ClicSuCannuccia(i);
+        ClicSuCannuccia(elencoCannucceColorate[elencoCannucceColorate.Count - 1]);
     }
 
 
@@ -449,10 +445,7 @@ public class Es4 : MonoBehaviour
 
     int CannucceVisibili()
     {
-        int rimaste;
-        rimaste = totale - (decineVisibili * 10);
-
-        return rimaste;
+        return totale - (decineVisibili * 10);
     }
 
 

@@ -87,7 +87,7 @@ public class Es5 : MonoBehaviour
         testoDa = transform.Find("PanelRisultato").transform.Find("TextDa").GetComponent<TMP_Text>();
         testoU = transform.Find("PanelRisultato").transform.Find("TextU").GetComponent<TMP_Text>();
         mioStampaReport = GetComponent<StampaReport>();
-        mioStampaReport.SetSottoTitolo("Scatole trasparenti - 2\u00b0");
+        mioStampaReport.SetSottoTitolo("Scatole trasparenti - 2°");
         mioAudioSource = GetComponent<AudioSource>();
     }
 
@@ -404,15 +404,13 @@ public class Es5 : MonoBehaviour
     public void PulsanteColoraCannuccia()
     {
         pulsanteColora.interactable = false;
-        int i = 0;
-        for (int j = 0; j < mieCannucce.Length; j++)
+        for (int i = 0; i < mieCannucce.Length; i++)
         {
-            if (mieCannucce[i].GetCinquina() == -1 & mieCannucce[i].GetVisibile())
+            if (mieCannucce[i].GetCinquina() == -1 && mieCannucce[i].GetVisibile())
             {
                 ClicSuCannuccia(i);
                 return;
             }
-            i++;
         }
     } // Colora cannuccia
 
@@ -593,7 +591,7 @@ public class Es5 : MonoBehaviour
         {
             // Feedback negativo se non corrisponde il valore
             StartCoroutine(Feedback(false));
-            descrizione = "Inserito risultato errato: " + (totaleStudente).ToString() + " composto da " + decineVisibili.ToString().Trim() + " fascetti e " + unitaVisibili.ToString().Trim() + " cannucce.";
+            descrizione = "Inserito risultato errato: " + totaleStudente.ToString() + " composto da " + decineVisibili.ToString().Trim() + " fascetti e " + unitaVisibili.ToString().Trim() + " cannucce.";
             InserisciDescrizioneErrore(descrizione);
         }
     }

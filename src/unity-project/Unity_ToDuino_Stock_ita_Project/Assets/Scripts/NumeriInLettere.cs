@@ -47,7 +47,7 @@ public class NumeriInLettere
             {
                 // Primo passo trasformiamo il numero in una stringa di 21 caratteri, completata
                 // a sinistra con zeri. Tale stringa viene inserita in MyStr
-                MyStr = Numero.ToString("G21").PadLeft(21, ((char)'0'));
+                MyStr = Numero.ToString("G21").PadLeft(21, '0');
 
                 byte Gruppo = 0;
                 // eseguo ripetitivamente 7 operazioni...
@@ -56,7 +56,7 @@ public class NumeriInLettere
                     // per ogni passaggio incremento il Gruppo
                     Gruppo = (byte)(Gruppo + 1);
                     // e isolo in in una terzina il Gruppo in lavorazione
-                    string Terzina = MyStr.Substring((int)Convert.ToInt32(Integer1), 3);
+                    string Terzina = MyStr.Substring(Convert.ToInt32(Integer1), 3);
                     // dopo di ciò verifico...
                     if (Convert.ToInt32(Terzina) > 0) // ...se la terzina è maggiore di zero
                     {
