@@ -289,6 +289,21 @@ namespace Test
                 Assert.DoesNotContain("ECCEZIONE", Uscita);
                 Assert.False(Trova(DESTRA + "Decolora/PulsanteQuadrato").GetComponent<Button>().interactable);
                 Assert.DoesNotContain(CannucceVisibili(pannello), c => c.GetCinquina() != -1);
+
+                // la decima colorata e il fascetto legato entro 0,2 s: Decolora non si riaccende
+                if (esercizio != "Es3")
+                {
+                    for (int i = 1; esercizio == "Es5" && i < 10; i++)
+                    {
+                        Comando("click " + CANNUCCE + "ButtonPiuU");
+                    }
+                    Clic("Colora", 9);
+                    Esempio.Programma.Esegui("click " + DESTRA + "Colora/PulsanteQuadrato");
+                    Comando("click " + CANNUCCE + "ButtonFascetta");
+                    Clic("Decolora");
+                    Assert.DoesNotContain("ECCEZIONE", Uscita);
+                    Assert.False(Trova(DESTRA + "Decolora/PulsanteQuadrato").GetComponent<Button>().interactable);
+                }
             }
         }
 

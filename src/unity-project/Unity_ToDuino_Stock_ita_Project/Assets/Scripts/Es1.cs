@@ -475,7 +475,8 @@ public class Es1 : MonoBehaviour
     private IEnumerator AttivaPulsante(Button pulsante)
     {
         yield return new WaitForSeconds(0.2f);
-        pulsante.interactable = true;
+        // Decolora resta spento se intanto non ci sono più cannucce colorate (decolorate, legate o tolte)
+        pulsante.interactable = pulsante != pulsanteDecolora || elencoCannucceColorate.Count > 0;
     }
 
     //report e stampa
