@@ -61,6 +61,12 @@ namespace Test
             var alcuni = GestioneNumeri.ListaNumeriInteri(1, 20, 6);
             Assert.Equal(6, alcuni.Distinct().Count());
             Assert.All(alcuni, n => Assert.InRange(n, 1, 20));
+
+            // ogni ordine di tre numeri esce con la stessa frequenza, circa 10000 volte su 60000
+            UnityEngine.Random.InitState(4);
+            var ordini = Enumerable.Range(0, 60000).GroupBy(i => string.Join(",", GestioneNumeri.ArrayNumeriInteri(1, 3, 3)));
+            Assert.Equal(6, ordini.Count());
+            Assert.All(ordini, o => Assert.InRange(o.Count(), 9500, 10500));
         }
     }
 }

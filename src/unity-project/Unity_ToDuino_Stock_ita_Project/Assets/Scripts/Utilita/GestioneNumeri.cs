@@ -23,7 +23,7 @@ public class GestioneNumeri
         int Valore;
         for (int k = 0; k < RangeNumeri; k++)
         {
-            NumeroCasuale = Random.Range(0, arrayNumeri.Length);
+            NumeroCasuale = Random.Range(k, arrayNumeri.Length);
 
             Valore = arrayNumeri[k];
 
@@ -61,7 +61,7 @@ public class GestioneNumeri
         int Valore;
         for (int k = 0; k < RangeNumeri; k++)
         {
-            NumeroCasuale = Random.Range(0, arrayNumeri.Length);
+            NumeroCasuale = Random.Range(k, arrayNumeri.Length);
 
             Valore = arrayNumeri[k];
 
