@@ -418,6 +418,16 @@ namespace Test
             stampa.StampaTabellaImmagini(false, 2);
             string pdfImmagini = Encoding.Latin1.GetString(File.ReadAllBytes(Path.Combine(report, nome + "4.pdf")));
             Assert.Matches(@"/Subtype\s*/Image", pdfImmagini);
+
+            // un'immagine illeggibile: l'errore arriva a chi stampa e il PDF è comunque chiuso e leggibile
+            File.WriteAllText(Path.Combine(DatiUtente, "tmp", "rotto.png"), "non è un png");
+            Assert.ThrowsAny<Exception>(() => stampa.StampaTabellaImmagini(false, 2));
+            Assert.Contains(oggi.ToString("D"), TestoPdf(Path.Combine(report, nome + "5.pdf")));
+
+            // il file del report non si può creare: l'errore arriva a chi stampa, non si apre un file che non c'è
+            Directory.CreateDirectory(Path.Combine(report, nome + "6.pdf"));
+            Assert.Throws<UnauthorizedAccessException>(() => stampa.StampaDocumentoTesto(false));
+            Directory.Delete(Path.Combine(report, nome + "6.pdf"));
             Comando("click Esercizio/PanelPulsantiSinistra/Menu/PulsanteQuadrato");
             Assert.Empty(Directory.GetFiles(Path.Combine(DatiUtente, "tmp")));
         }

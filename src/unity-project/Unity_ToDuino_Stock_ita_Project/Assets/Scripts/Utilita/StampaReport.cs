@@ -71,12 +71,21 @@ public class StampaReport : MonoBehaviour
         DirectoryInfo dirInfo = new DirectoryInfo(NomeCartellaFileTemporanei);
 
         int numImmagini = 0;
-        foreach (FileInfo file in dirInfo.GetFiles("*.png"))
+        try
         {
-            // inserirli nella cella giusta
-            iTextSharp.text.Image png = iTextSharp.text.Image.GetInstance(file.FullName);
-            MiaTabella.AddCell(png);
-            numImmagini++;
+            foreach (FileInfo file in dirInfo.GetFiles("*.png"))
+            {
+                // inserirli nella cella giusta
+                iTextSharp.text.Image png = iTextSharp.text.Image.GetInstance(file.FullName);
+                MiaTabella.AddCell(png);
+                numImmagini++;
+            }
+        }
+        catch
+        {
+            // un'immagine illeggibile: il documento si chiude comunque, così il file non resta aperto a metà
+            MioPdf.Close();
+            throw;
         }
 
         // vedere se il numero di immagnini è multiplo del numero di colonne
@@ -148,6 +157,7 @@ public class StampaReport : MonoBehaviour
         catch (Exception e)
         {
             UnityEngine.Debug.Log(e.ToString());
+            throw;
         }
 
         MioPdf.Open();
