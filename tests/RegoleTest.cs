@@ -38,6 +38,7 @@ namespace Test
             Assert.Equal("duemilaventuno", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.MINUSCOLO));
             Assert.Equal(" DUEMILA VENTUNO", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.SPAZIATO_MAIUSCOLO));
             Assert.Equal(" duemila ventuno", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.SPAZIATO_MINUSCOLO));
+            Assert.Equal(" duemila uno", NumeriInLettere.NumeroInLettere(2001, NumeriInLettere.enumFormato.SPAZIATO_MINUSCOLO));
             Assert.Equal("DuemilaVentuno", NumeriInLettere.NumeroInLettere(2021, NumeriInLettere.enumFormato.CAPITALIZZATO));
         }
 

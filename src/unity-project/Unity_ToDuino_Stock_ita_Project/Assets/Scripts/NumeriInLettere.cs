@@ -97,7 +97,7 @@ public class NumeriInLettere
     private static string RisolviTerzina(string Cifre)
     {
         // r1: se è uguale a 1 allora il Gruppo di tre cifre risolto corrisponde alla parola "Uno";
-        if (int.Parse(Cifre) == 1) { return ""; } // Evidentemente è un'eccezione alla regola dell'"Uno"
+        if (int.Parse(Cifre) == 1) { return spazioSeparatore ? " " : ""; } // Evidentemente è un'eccezione alla regola dell'"Uno"
 
         // dichiarazioni
         string sTerzina = "";
