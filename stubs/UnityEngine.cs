@@ -1221,11 +1221,6 @@ namespace UnityEngine
         {
             name = nome;
         }
-
-        public Material(Material source)
-        {
-            name = source.name;
-        }
     }
 
     //----------

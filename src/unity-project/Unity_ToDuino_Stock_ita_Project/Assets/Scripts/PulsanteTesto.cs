@@ -21,14 +21,14 @@ public class PulsanteTesto : MonoBehaviour
 
     public void PremiPulsante()
     {
-        testoPulsante.fontMaterial = new Material(materialeSelezionato);
+        testoPulsante.fontMaterial = materialeSelezionato;
     }
     public void PulsanteDisattivo()
     {
-        testoPulsante.fontMaterial = new Material(materialeDisabilitato);
+        testoPulsante.fontMaterial = materialeDisabilitato;
     }
     public void PulsanteAttivo()
     {
-        testoPulsante.fontMaterial = new Material(materialeDefault);
+        testoPulsante.fontMaterial = materialeDefault;
     }
 }

@@ -27,16 +27,16 @@ public class PulsantiMenu : MonoBehaviour
     public void UsaMaterialeSelezionato()
     {
         testoPulsante.fontSizeMax = dimensioneMassima;
-        testoPulsante.fontMaterial = new Material(materialeSelezionato);
+        testoPulsante.fontMaterial = materialeSelezionato;
     }
     public void UsaMaterialeDisabilitato()
     {
         testoPulsante.fontSizeMax = dimensioneDefault;
-        testoPulsante.fontMaterial = new Material(materialeDisabilitato);
+        testoPulsante.fontMaterial = materialeDisabilitato;
     }
     public void UsaMaterialeDefault()
     {
         testoPulsante.fontSizeMax = dimensioneDefault;
-        testoPulsante.fontMaterial = new Material(materialeDefault);
+        testoPulsante.fontMaterial = materialeDefault;
     }
 }
